@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class RButton : UIControl {
+	StatusScript m_Stat;
+	// Use this for initialization
+	public override void Start () {
+		GameObject go = GameObject.Find("State");
+		if(go != null) {
+			m_Stat = (StatusScript)go.GetComponent("StatusScript");
+		}
+		base.Start();
+	}
+	
+	// Update is called once per frame
+	public override void Update () {
+		base.Update();
+	
+	}
+	
+	/// <summary>
+	/// Switches board state the other way and refreshes the label. This needs the "State" object.
+	/// </summary>
+	public override void OnMouseUp() {
+		if(inRect) {
+			Main.m_LeaderBoard.HandleStateChange(1);
+			m_Stat.ChangeState(Main.m_LeaderBoard.state);
+		}
+	}
+	
+}
