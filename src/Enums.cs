@@ -42,6 +42,14 @@ public enum eOrientationMode {
 	TANGENT = 1
 }
 
+/// <summary>
+/// Timer bar animation indices.
+/// </summary>
+public enum SPRITE {
+	WHITE = 0,
+	RED = 1
+}
+
 public enum eWrapMode {
 	ONCE = 0,
 	LOOP = 1
