@@ -345,6 +345,16 @@ public class LeaderBoardMgr {
 	public int LoadLeaderBoard_Local(string path, int rank){
 		
 		int result = 0;
+		try{
+		
+			TinyXmlReader xReader = new TinyXmlReader(System.IO.File.ReadAllText(path));
+			ParseLeaderboardXML(xReader, rank);
+		
+		}
+		catch{
+			result = -1;
+			Debug.Log("Error reading file");
+		}
 		
 		return result;
 		
@@ -896,6 +906,7 @@ public class LeaderBoardMgr {
 			xmlOut +=  "\t</entry>\r\n";
 		}
 		CloseXmlOut();		
+		System.IO.File.WriteAllText(m_LocalURL, xmlOut);
 	}
 	
 	void InitXmlOut(){
