@@ -521,7 +521,7 @@ public class HatSpawner : MonoBehaviour
 
 	public void Score(int points)
 	{
-		m_Score += points * m_Multiplier;
+		m_Score += points;
 
 		m_ScoreDigitScript.SetVal(m_Score);
 	}
@@ -604,9 +604,8 @@ public class HatSpawner : MonoBehaviour
 			hb.m_CanBeCaught = false;
 			RemoveHat(hb);
 			FlareAt(hb.transform.position.x, hb.transform.position.y, null);
-			// Points are multiplied here and again inside Score, so the total added is
-			// m_ScoreValue times the multiplier squared. Example: value 10 at multiplier 3 shows
-			// 30 and adds 90.
+			// Points are the hat's value times the multiplier; the same figure is shown and added.
+			// Example: value 10 at multiplier 3 shows 30 and adds 30.
 			int points = hb.m_ScoreValue * m_Multiplier;
 			SpawnNumbers(hb, points);
 			Score(points);
