@@ -56,7 +56,7 @@ public static class Program
 				break;
 			case "key":
 				KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), a[0]);
-				Host.Key(k, k >= KeyCode.A && k <= KeyCode.Z ? (char)('a' + (k - KeyCode.A)) : k == KeyCode.Space ? ' ' : '\0');
+				Host.Key(k, k >= KeyCode.A && k <= KeyCode.Z ? (char)('a' + (k - KeyCode.A)) : k == KeyCode.Space ? ' ' : k == KeyCode.Return ? '\n' : '\0');
 				Frame();
 				break;
 			case "type":
