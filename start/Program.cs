@@ -17,7 +17,13 @@ public static class Program
 		Boot(platform, seed);
 		string line;
 		while (!Host.Quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
-			Console.Write(Do(line));
+		{
+			try { Console.Write(Do(line)); }
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine("cannot read: " + line);
+			}
+		}
 		return 0;
 	}
 
