@@ -111,7 +111,7 @@ public class LorvezaXmover : MonoBehaviour
                 if (finger.phase == TouchPhase.Moved && canDrag && activeID == finger.fingerId)
                 {
                     Vector3 hitPos = r.origin;
-                    pos.x = hitPos.x + anchor.x;
+                    pos.x = hitPos.x - anchor.x;
                     transform.position = pos;
                 }
                 // Ending clears activeID to 0, which is also a valid fingerId, so canDrag is what

@@ -50,7 +50,7 @@ public class Thumb : UIControl {
 			
 			if(touch.phase == TouchPhase.Moved) {
 				if(canDrag) {
-					targ.x = ray.origin.x + anchor.x;
+					targ.x = ray.origin.x - anchor.x;
 					transform.position = targ;
 					Contrain();
 					if(!m_sb.IsAnimating()) {
