@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> scene = new List<GameObject>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<KeyValuePair<MonoBehaviour, IEnumerator>> coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
-		internal static bool makingPrefab;
 		internal static int pendingLevel = -1;
 		static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();

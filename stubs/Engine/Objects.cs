@@ -72,7 +72,7 @@ namespace UnityEngine
 		public bool activeSelf = true;
 		public readonly Transform transform;
 
-		public GameObject(string name) : this(name, Host.makingPrefab) { }
+		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool prefab)
 		{
@@ -209,14 +209,14 @@ namespace UnityEngine
 			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return Serialisable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialisable(t.GetGenericArguments()[0]);
-			return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
+			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
 		}
 
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialisable(f.FieldType))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialisable(f.FieldType))
 						f.SetValue(to, Copy(f.GetValue(from), map));
 		}
 
