@@ -58,7 +58,7 @@ public class HatBase : MonoBehaviour
 	{
 		// Init resets a hat for reuse. It uses fader, which Start creates, so it must run after
 		// Start.
-		fader.Init(255.0f, fader.m_FadeRate, false);
+		fader.Init(1.0f, fader.m_FadeRate, false);
 		m_CanBeCaught = true;
 		m_HasComboed = false;
 		m_XVel = baseXVel;
