@@ -1,0 +1,338 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+	static Transform Lorveza { get { return Play.Find("Lorveza").transform; } }
+
+	/// <summary>Menu, Play, and on past the get-ready and level signs until hats fall.</summary>
+	static HatSpawner Round()
+	{
+		Play.Boot();
+		Play.Do("wait 12.1", "click Play", "wait 6.4");
+		Assert.Equal(HatSpawner.GameState.Hats, HatSpawner.state);
+		return Play.Get<HatSpawner>("HatSpawner");
+	}
+
+	static GameObject[] Active(string name)
+	{
+		return Host.Objects.Where(o => o.active && o.name == name + "(Clone)").ToArray();
+	}
+
+	/// <summary>The digits of that kind in the row at y, read left to right.</summary>
+	static string Digits(string name, Func<float, bool> atY)
+	{
+		return string.Concat(Active(name).Where(o => atY(o.transform.position.y)).OrderBy(o => o.transform.position.x)
+			.Select(o => o.GetComponent<PackedSprite>().GetCurAnim().name));
+	}
+
+	static string Score() { return Digits("OrangeDigits", y => y == 290); }
+
+	static string Floating() { return Digits("OrangeDigits", y => y != 290 && y != 230); }
+
+	static void Mouse(float x) { Play.Do(FormattableString.Invariant($"mouse {x} 320")); }
+
+	/// <summary>Waits for a fresh drop of that kind at the top of the screen, keeping Lorveza clear of the others.</summary>
+	static HatBase Next(string name)
+	{
+		for (int i = 0; i < 3600; i++)
+		{
+			GameObject go = Active(name).FirstOrDefault(o => o.transform.position.y > 370);
+			if (go != null) return go.GetComponent<HatBase>();
+			Move(null);
+		}
+		throw new Xunit.Sdk.XunitException("no " + name + " dropped");
+	}
+
+	/// <summary>
+	/// One frame of a player's mouse: under the hat once it is about to land, else where no other
+	/// hat is about to land.
+	/// </summary>
+	static void Move(HatBase hat)
+	{
+		HatBase last = Play.Get<HatSpawner>("HatSpawner").GetLastHat();
+		float top = last == null ? -160 : last.transform.position.y + 20, x;
+		if (hat != null && hat.transform.position.y < top + 100) x = hat.transform.position.x;
+		else
+		{
+			float[] near = Host.Objects.Where(o => o.active && o.GetComponent<HatBase>() != null && o.transform.position.y < top + 150).Select(o => o.transform.position.x).ToArray();
+			x = Enumerable.Range(-48, 97).Select(i => i * 10f).OrderBy(i => -near.Select(h => Math.Abs(h - i)).DefaultIfEmpty(1000).Min()).First();
+		}
+		Mouse(Host.Pointer.x + x - Lorveza.position.x);
+	}
+
+	/// <summary>Gets under the hat, as a player does, until it lands or goes.</summary>
+	static void Chase(HatBase hat, Func<bool> done = null)
+	{
+		for (int i = 0; i < 600 && hat.gameObject.active && (done == null ? hat.m_CanBeCaught : !done()); i++)
+			Move(hat);
+	}
+
+	static HatBase Catch(HatSpawner spawner, string name)
+	{
+		HatBase hat = Next(name);
+		Chase(hat);
+		Assert.Same(hat, spawner.GetLastHat());
+		return hat;
+	}
+
+	[Fact]
+	public void RoundShowsTipAndSignsCountsDownThenHandsTheScoreToTheLeaderboard()
+	{
+		Play.Boot();
+		Play.Do("wait 12.1", "click Play", "wait 0.1");
+		GameObject[] tips = Active("Tip");
+		Assert.NotEmpty(tips[0].GetComponent<TextMesh>().text);
+		Assert.Equal(tips[0].GetComponent<TextMesh>().text, tips[1].GetComponent<TextMesh>().text);
+		Assert.Equal(Color.green, tips[0].renderer.material.color);
+		Assert.Equal(Color.black, tips[1].renderer.material.color);
+		Assert.Equal(new Vector3(1, 249, 0), tips[1].transform.position);
+		PackedSprite ready = Active("GetReady").Single().GetComponent<PackedSprite>();
+		Assert.True(Play.Get<AudioSource>("IntroAudio").isPlaying);
+		Play.Do("wait 2.5");
+		Assert.Equal(0.5f, ready.color.a, 1);
+		Play.Do("wait 2.3");
+		Assert.Empty(Active("LevelSign"));
+		Play.Do("wait 0.2");
+		Assert.Empty(Active("GetReady"));
+		PackedSprite level = Active("LevelSign").Single().GetComponent<PackedSprite>();
+		Timer timer = Play.Get<Timer>("LevelTimer");
+		Assert.Equal(60, timer.curVal);
+		Play.Do("wait 1");
+		Assert.Equal(HatSpawner.GameState.Levels, HatSpawner.state);
+		Assert.InRange(level.color.a, 0.03f, 0.25f);
+		Play.Do("wait 0.3");
+		Assert.Equal(HatSpawner.GameState.Hats, HatSpawner.state);
+		Assert.Empty(Active("Tip"));
+		Assert.Empty(Active("LevelSign"));
+		Play.Do("wait 1");
+		Assert.Contains(Host.Objects, o => o.active && o.GetComponent<HatBase>() != null);
+		PackedSprite bar = Active("TimerBar").Single().GetComponent<PackedSprite>();
+		Assert.Equal(timer.curVal * 400 / 60, bar.width, 2);
+		Assert.Equal("WHITE", bar.GetCurAnim().name);
+		Assert.Equal(((int)timer.curVal).ToString(), Digits("LevelDigits", y => y == 290));
+		Play.Do(FormattableString.Invariant($"wait {timer.curVal - 9.8f:0.00}"));
+		Assert.InRange(timer.curVal, 9, 10);
+		Assert.Equal("RED", bar.GetCurAnim().name);
+		Assert.Equal(Color.red, bar.color);
+		Assert.True(Play.Get<AudioSource>("AlarmAudio").isPlaying);
+		Play.Do(FormattableString.Invariant($"wait {timer.curVal + 0.1f:0.00}"));
+		HatSpawner spawner = Play.Get<HatSpawner>("HatSpawner");
+		Assert.False(spawner.canCatchHats);
+		Assert.Equal("0", Digits("LevelDigits", y => y == 290));
+		Assert.Single(Active("TimesUp"));
+		Assert.True(Play.Get<AudioSource>("TimesUpAudio").isPlaying);
+		HatBase falling = Host.Objects.Where(o => o.active).Select(o => o.GetComponent<HatBase>()).First(h => h != null && h.transform.position.y > 0);
+		Play.Do("wait 0.5");
+		Assert.Equal(0.8f, falling.m_Sprite.color.a, 1);
+		Play.Do("wait 6.3");
+		Assert.Equal(2, Host.Scene);
+		Play.Do("wait 0.3");
+		Assert.Equal(3, Host.Scene);
+		Assert.True(Main.m_LeaderBoard.haveFreshScore);
+		Assert.True(Main.m_LeaderBoard.enterName);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LorvezaWalksByMouseKeysAndTouchWithinTheScreen()
+	{
+		Round();
+		PackedSprite sprite = Play.Get<PackedSprite>("Lorveza");
+		AudioSource steps = Play.Get<AudioSource>("Footsteps");
+		Mouse(Host.Pointer.x + 100);
+		Assert.Equal(100, Lorveza.position.x);
+		Assert.Equal("walk", sprite.GetCurAnim().name);
+		Assert.Equal(SpriteBase.WINDING_ORDER.CW, sprite.facing);
+		Play.Do("wait 0.1");
+		Assert.Equal("idle", sprite.GetCurAnim().name);
+		Play.Do("axis Horizontal -1", "wait 0.15");
+		Assert.Equal(100 - 9 * 4.8f, Lorveza.position.x, 2);
+		Assert.Equal(SpriteBase.WINDING_ORDER.CCW, sprite.facing);
+		Assert.Equal("walk", sprite.GetCurAnim().name);
+		Assert.False(steps.isPlaying);
+		Play.Do("wait 0.02");
+		Assert.True(steps.isPlaying);
+		Play.Do("wait 3");
+		Assert.Equal(-480, Lorveza.position.x);
+		Play.Do("axis Horizontal 0", "touch began 20 100", "touch moved 320 100");
+		Assert.Equal(-180, Lorveza.position.x);
+		Play.Do("touch moved 2000 100", "touch ended 2000 100");
+		Assert.Equal(480, Lorveza.position.x);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CaughtHatsStackTiltedRideOnHisHeadAndScoreTheFigureShown()
+	{
+		HatSpawner spawner = Round();
+		HatBase first = Catch(spawner, "PirateHat");
+		Assert.Equal(10, spawner.m_Score);
+		Assert.Equal("10", Floating());
+		Assert.Equal("10", Score());
+		Assert.True(Play.Get<AudioSource>("HatCatchAudio").isPlaying);
+		spawner.IncMultiplier(2);
+		HatBase second = Catch(spawner, "PirateHat");
+		Assert.Equal(new[] { first, second }, spawner.mCNodes);
+		Assert.Equal(40, spawner.m_Score);
+		Assert.Equal("30", Floating());
+		Assert.Equal("40", Score());
+		Mouse(Host.Pointer.x + 50);
+		float x = Lorveza.position.x;
+		Assert.Equal(new Vector2(x, -147), (Vector2)first.transform.position);
+		Assert.Equal(new Vector2(x, -107), (Vector2)second.transform.position);
+		Assert.InRange(Math.Abs(second.transform.eulerAngles.z), 1, 15);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void Watch(HatBase hat, float seconds, Action each)
+	{
+		for (int i = 0; i < seconds * 60 && hat.gameObject.active; i++)
+		{
+			Host.Step();
+			each();
+		}
+	}
+
+	[Fact]
+	public void HatKindsMoveTheirOwnWayAndDropApartByTheStageOdds()
+	{
+		HatSpawner spawner = Round();
+		string[] kinds = { "StrawHat", "Beanie", "TopHat", "PirateHat", "JesterHat", "TonWeight", "Balloon" };
+		int[][] lows = { spawner.multHatOddsL, spawner.scoreHatOddsL, spawner.timeHatOddsL, spawner.coinHatOddsL, spawner.jesterHatOddsL, spawner.tonOddsL, spawner.ballonOddsL };
+		int[][] highs = { spawner.multHatOddsH, spawner.scoreHatOddsH, spawner.timeHatOddsH, spawner.coinHatOddsH, spawner.jesterHatOddsH, spawner.tonOddsH, spawner.ballonOddsH };
+		GameObject[] up = new GameObject[0];
+		float timer = spawner.oddsTimer, lastX = float.NaN;
+		int stage = 0, since = 0, dropStage = -1;
+		while (stage < 3)
+		{
+			Host.Step();
+			since++;
+			if (spawner.oddsTimer > timer)
+			{
+				Assert.Equal(8, spawner.oddsTimer, 1);
+				stage++;
+			}
+			timer = spawner.oddsTimer;
+			GameObject[] top = Host.Objects.Where(o => o.active && o.GetComponent<HatBase>() != null).ToArray();
+			foreach (GameObject drop in top.Except(up))
+			{
+				Assert.True(Math.Abs(drop.transform.position.x - lastX) > 27 || float.IsNaN(lastX));
+				lastX = drop.transform.position.x;
+				int k = Array.IndexOf(kinds, drop.name.Replace("(Clone)", ""));
+				if (k < 0) continue;
+				Assert.True(lows[k][stage] < highs[k][stage], drop.name + " at stage " + stage);
+				if (dropStage == stage) Assert.InRange(since, spawner.spawnFreq[stage] * 60 - 1, spawner.spawnFreq[stage] * 60 + 2);
+				dropStage = stage;
+				since = 0;
+			}
+			up = top;
+		}
+		HatBase jester = Next("JesterHat");
+		for (int i = 0; i < 300 && jester.transform.position.y > -100; i++)
+			Mouse(Host.Pointer.x + jester.transform.position.x - 100 - Lorveza.position.x);
+		Assert.Equal(150, jester.m_XVel);
+		HatBase beanie = Next("Beanie");
+		float rise = -1000;
+		Watch(beanie, 3, () => rise = Math.Max(rise, beanie.m_YVel));
+		Assert.InRange(rise, 140, 153);
+		HatBase pirate = Next("PirateHat");
+		float left = 0, right = 0;
+		Watch(pirate, 1, () => { left = Math.Min(left, pirate.m_XVel); right = Math.Max(right, pirate.m_XVel); });
+		Assert.InRange(left, -200, -100);
+		Assert.InRange(right, 100, 200);
+		HatBase straw = Next("StrawHat");
+		Assert.Equal(eHatState.SWINGING_DOWN, straw.m_State);
+		float swing = straw.m_XVel;
+		Watch(straw, 1, () => { });
+		Assert.Equal(-swing, straw.m_XVel);
+		Assert.Empty(Host.Errors);
+	}
+
+	static bool Playing(string name) { return Play.Get<AudioSource>(name).isPlaying; }
+
+	/// <summary>Drops the bonus item as a combo does, and catches it.</summary>
+	static HatBase Bonus(HatSpawner spawner, GameObject fab)
+	{
+		spawner.bonusFab = fab;
+		HatBase item = Next(fab.name);
+		Assert.Contains(Active("Flare"), f => f.GetComponent<Follower>().m_Parent == item.gameObject);
+		Chase(item, () => !item.gameObject.active);
+		Assert.False(item.gameObject.active);
+		return item;
+	}
+
+	[Fact]
+	public void SpecialsPopKnockScoreAddTimeAndRaiseTheMultiplier()
+	{
+		HatSpawner spawner = Round();
+		Catch(spawner, "PirateHat");
+		HatBase balloon = Next("Balloon");
+		Chase(balloon, () => !balloon.gameObject.active);
+		Assert.Empty(spawner.mCNodes);
+		Assert.Equal(20, spawner.m_Score);
+		Assert.True(Playing("BalloonAudio") && Playing("ScoreAudio"));
+		Assert.Equal(2, Active("Explosion").Length + Active("Flare").Length);
+
+		HatBase hat = Catch(spawner, "PirateHat");
+		HatBase ton = Next("TonWeight");
+		Chase(ton, () => !hat.gameObject.active);
+		Assert.Contains(Active("Explosion"), e => e.transform.position.Equals(hat.transform.position));
+		Assert.Contains(Active("DestroyAudio"), a => a.GetComponent<AudioSource>().isPlaying);
+
+		spawner.IncMultiplier(1);
+		int score = spawner.m_Score;
+		Bonus(spawner, spawner.coinFab);
+		Assert.Equal(score + 20, spawner.m_Score);
+		Assert.True(Playing("CoinAudio"));
+		Timer timer = Play.Get<Timer>("LevelTimer");
+		float left = timer.curVal + Host.Frame / 60f;
+		Bonus(spawner, spawner.hourGlassFab);
+		Assert.Equal(left + 10 - Host.Frame / 60f, timer.curVal, 1);
+		Assert.True(Playing("AddTimeAudio"));
+		Play.Do("wait 0.2");
+		Assert.True(Active("LevelDigits").All(d => d.transform.localScale.x > 1));
+		Play.Do("wait 1");
+		Assert.True(Active("LevelDigits").All(d => d.transform.localScale.x == 1));
+		HatBase bubble = Bonus(spawner, spawner.bubblePrefab);
+		Assert.Equal("Bubble1", bubble.m_Sprite.GetCurAnim().name);
+		Assert.Equal(3, spawner.m_Multiplier);
+		Assert.True(Playing("BonusMultAudio"));
+		Play.Do("wait 0.2");
+		Assert.Equal("3", Digits("OrangeDigits", y => y == 230));
+		Assert.True(Active("OrangeDigits").Single(d => d.transform.position.y == 230).transform.localScale.x > 1);
+		spawner.IncMultiplier(2);
+		Bonus(spawner, spawner.bubblePrefab);
+		Assert.Equal(5, spawner.m_Multiplier);
+
+		HatBase top = Catch(spawner, "PirateHat");
+		score = spawner.m_Score;
+		HatBase scorer = Next("ScoreItem");
+		Chase(scorer, () => spawner.mCNodes.Count == 0);
+		Assert.Equal(score + 50, spawner.m_Score);
+		Assert.False(top.gameObject.active);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ThreeOfAKindWithTheJesterWildFlareAndDropTheBonusNext()
+	{
+		HatSpawner spawner = Round();
+		Catch(spawner, "PirateHat");
+		Catch(spawner, "PirateHat");
+		Assert.Empty(Active("Flare"));
+		HatBase jester = Catch(spawner, "JesterHat");
+		Assert.True(spawner.mCNodes.All(h => h.m_HasComboed));
+		Assert.Same(spawner.coinFab, spawner.bonusFab);
+		Assert.Equal(3, Active("Flare").Count(f => !f.GetComponent<Follower>().m_Follow_Y));
+		Assert.True(Playing("ComboAudio"));
+		Host.Step();
+		GameObject coin = Active("Coin").Single();
+		Assert.Null(spawner.bonusFab);
+		Play.Do("wait 0.2");
+		Assert.Contains(Active("Flare"), f => f.transform.position.x == coin.transform.position.x && Math.Abs(f.transform.position.y - coin.transform.position.y) < 4);
+		Assert.Empty(Host.Errors);
+	}
+}
