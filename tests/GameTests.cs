@@ -32,6 +32,8 @@ public class GameTests
 
 	static string Floating() { return Digits("OrangeDigits", y => y != 290 && y != 230); }
 
+	static bool Playing(string name) { return Play.Get<AudioSource>(name).isPlaying; }
+
 	static void Mouse(float x) { Play.Do(FormattableString.Invariant($"mouse {x} 320")); }
 
 	/// <summary>Waits for a fresh drop of that kind at the top of the screen, keeping Lorveza clear of the others.</summary>
@@ -90,7 +92,7 @@ public class GameTests
 		Assert.Equal(Color.black, tips[1].renderer.material.color);
 		Assert.Equal(new Vector3(1, 249, 0), tips[1].transform.position);
 		PackedSprite ready = Active("GetReady").Single().GetComponent<PackedSprite>();
-		Assert.True(Play.Get<AudioSource>("IntroAudio").isPlaying);
+		Assert.True(Playing("IntroAudio"));
 		Play.Do("wait 2.5");
 		Assert.Equal(0.5f, ready.color.a, 1);
 		Play.Do("wait 2.3");
@@ -117,13 +119,13 @@ public class GameTests
 		Assert.InRange(timer.curVal, 9, 10);
 		Assert.Equal("RED", bar.GetCurAnim().name);
 		Assert.Equal(Color.red, bar.color);
-		Assert.True(Play.Get<AudioSource>("AlarmAudio").isPlaying);
+		Assert.True(Playing("AlarmAudio"));
 		Play.Do(FormattableString.Invariant($"wait {timer.curVal + 0.1f:0.00}"));
 		HatSpawner spawner = Play.Get<HatSpawner>("HatSpawner");
 		Assert.False(spawner.canCatchHats);
 		Assert.Equal("0", Digits("LevelDigits", y => y == 290));
 		Assert.Single(Active("TimesUp"));
-		Assert.True(Play.Get<AudioSource>("TimesUpAudio").isPlaying);
+		Assert.True(Playing("TimesUpAudio"));
 		HatBase falling = Host.Objects.Where(o => o.active).Select(o => o.GetComponent<HatBase>()).First(h => h != null && h.transform.position.y > 0);
 		Play.Do("wait 0.5");
 		Assert.Equal(0.8f, falling.m_Sprite.color.a, 1);
@@ -141,7 +143,6 @@ public class GameTests
 	{
 		Round();
 		PackedSprite sprite = Play.Get<PackedSprite>("Lorveza");
-		AudioSource steps = Play.Get<AudioSource>("Footsteps");
 		Mouse(Host.Pointer.x + 100);
 		Assert.Equal(100, Lorveza.position.x);
 		Assert.Equal("walk", sprite.GetCurAnim().name);
@@ -152,9 +153,9 @@ public class GameTests
 		Assert.Equal(100 - 9 * 4.8f, Lorveza.position.x, 2);
 		Assert.Equal(SpriteBase.WINDING_ORDER.CCW, sprite.facing);
 		Assert.Equal("walk", sprite.GetCurAnim().name);
-		Assert.False(steps.isPlaying);
+		Assert.False(Playing("Footsteps"));
 		Play.Do("wait 0.02");
-		Assert.True(steps.isPlaying);
+		Assert.True(Playing("Footsteps"));
 		Play.Do("wait 3");
 		Assert.Equal(-480, Lorveza.position.x);
 		Play.Do("axis Horizontal 0", "touch began 20 100", "touch moved 320 100");
@@ -172,7 +173,7 @@ public class GameTests
 		Assert.Equal(10, spawner.m_Score);
 		Assert.Equal("10", Floating());
 		Assert.Equal("10", Score());
-		Assert.True(Play.Get<AudioSource>("HatCatchAudio").isPlaying);
+		Assert.True(Playing("HatCatchAudio"));
 		spawner.IncMultiplier(2);
 		HatBase second = Catch(spawner, "PirateHat");
 		Assert.Equal(new[] { first, second }, spawner.mCNodes);
@@ -250,8 +251,6 @@ public class GameTests
 		Assert.Equal(-swing, straw.m_XVel);
 		Assert.Empty(Host.Errors);
 	}
-
-	static bool Playing(string name) { return Play.Get<AudioSource>(name).isPlaying; }
 
 	/// <summary>Drops the bonus item as a combo does, and catches it.</summary>
 	static HatBase Bonus(HatSpawner spawner, GameObject fab)
@@ -334,5 +333,124 @@ public class GameTests
 		Play.Do("wait 0.2");
 		Assert.Contains(Active("Flare"), f => f.transform.position.x == coin.transform.position.x && Math.Abs(f.transform.position.y - coin.transform.position.y) < 4);
 		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>Catches the lowest falling hats that stack until the stack is n high, or the round ends.</summary>
+	static void Stack(HatSpawner spawner, int n)
+	{
+		string[] kinds = { "StrawHat(Clone)", "Beanie(Clone)", "TopHat(Clone)", "PirateHat(Clone)" };
+		while (spawner.mCNodes.Count < n && spawner.canCatchHats)
+		{
+			HatBase last = spawner.GetLastHat();
+			float top = last == null ? -160 : last.transform.position.y + 20;
+			Move(Host.Objects.Where(o => o.active && kinds.Contains(o.name) && o.transform.position.y > top + 20)
+				.Select(o => o.GetComponent<HatBase>()).Where(h => h.m_CanBeCaught).OrderBy(h => h.transform.position.y).FirstOrDefault());
+		}
+	}
+
+	[Fact]
+	public void BirdCruisesDivesAtTheStackOverFiveAndFliesHome()
+	{
+		HatSpawner spawner = Round();
+		BirdScript bird = Play.Get<BirdScript>("Bird");
+		PackedSprite sprite = Play.Get<PackedSprite>("Bird");
+		Assert.Equal((eBirdState.CRUISING, -80f), (bird.bState, bird.m_XVel));
+		Assert.Equal(SpriteBase.WINDING_ORDER.CCW, sprite.facing);
+		Assert.Equal("fly", sprite.GetCurAnim().name);
+		Stack(spawner, 5);
+		Assert.Equal(eBirdState.CRUISING, bird.bState);
+		Stack(spawner, 6);
+		Host.Step();
+		Assert.Equal((eBirdState.DIVING, eBirdAttitude.ANGRY), (bird.bState, bird.m_Attitude));
+		Assert.True(Playing("CrowAudio"));
+		// A stack over 14, as a long round builds: the top hat stands for the rest.
+		while (spawner.mCNodes.Count < 15) spawner.mCNodes.Add(spawner.GetLastHat());
+		Play.Do("wait 0.04");
+		Vector3 to = spawner.GetLastHat().transform.position - bird.transform.position;
+		Assert.Equal(eBirdAttitude.SUPER_ANGRY, bird.m_Attitude);
+		Assert.Equal(Math.Sign(to.x) * 200f, bird.m_XVel);
+		Assert.Equal(Math.Sign(to.y) * 200 + bird.grav / 60, bird.m_YVel, 3);
+		for (int i = 0; i < 1200 && spawner.mCNodes.Count > 5; i++) Move(null);
+		Assert.Equal(5, spawner.mCNodes.Count);
+		Assert.NotEmpty(Active("Explosion"));
+		Host.Step();
+		Assert.Equal((eBirdState.RETREATING, eBirdAttitude.NORMAL), (bird.bState, bird.m_Attitude));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CloudsComeEveryFiveSecondsFromEitherSideAndGoPastTheOther()
+	{
+		Play.Boot();
+		Play.Do("wait 12.1", "click Play", "wait 4.9");
+		Assert.Empty(Active("Cloud"));
+		for (int i = 0; i < 20 && Active("Cloud").Length == 0; i++) Host.Step();
+		CloudBase first = Active("Cloud").Single().GetComponent<CloudBase>();
+		float side = first.transform.position.x, y = first.transform.position.y;
+		Assert.Equal(600, Math.Abs(side));
+		Assert.Equal(-Math.Sign(side) * 77, first.m_XVel);
+		Assert.InRange(y, 0, 299);
+		Assert.False(first.m_Sprite.IsAnimating());
+		Play.Do("wait 5");
+		CloudBase second = Active("Cloud").Single(c => c != first.gameObject).GetComponent<CloudBase>();
+		Assert.True(Math.Abs(second.transform.position.y - y) > 30);
+		Assert.Equal(side - Math.Sign(side) * 77 * 5, first.transform.position.x, 0);
+		// Gone once its left edge, 80 left of its centre, is past 750 on the far side.
+		float life = (side > 0 ? 600 + 750 - 80 : 600 + 750 + 80) / 77f;
+		Play.Do(FormattableString.Invariant($"wait {life - 5.1f:0.00}"));
+		Assert.Contains(first.gameObject, Host.Objects);
+		Play.Do("wait 0.2");
+		Assert.True(first.gameObject == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void OddsTableGivesEveryRollAHatAtEveryStage()
+	{
+		HatSpawner spawner = Round();
+		int[][] bands = { spawner.multHatOddsL, spawner.multHatOddsH, spawner.scoreHatOddsL, spawner.scoreHatOddsH, spawner.timeHatOddsL, spawner.timeHatOddsH,
+			spawner.coinHatOddsL, spawner.coinHatOddsH, spawner.jesterHatOddsL, spawner.jesterHatOddsH, spawner.tonOddsL, spawner.tonOddsH, spawner.ballonOddsL, spawner.ballonOddsH };
+		for (int stage = 0; stage < 10; stage++)
+			for (int r = 1; r <= 100; r++)
+				Assert.True(Enumerable.Range(0, 7).Any(b => r >= bands[2 * b][stage] && r < bands[2 * b + 1][stage]), "roll " + r + " at stage " + stage);
+		Assert.Equal(new[] { 0.8f, 0.7f, 0.6f, 0.5f, 0.5f, 0.4f, 0.4f, 0.3f, 0.3f, 0.2f }, spawner.spawnFreq);
+	}
+
+	[Fact]
+	public void ComboCheckMatchesThreeOnTopWithTheJesterWild()
+	{
+		HatSpawner spawner = Round();
+		HatBase[] Hats(string name) { return Host.Objects.Where(o => o.name == name + "(Clone)").Select(o => o.GetComponent<HatBase>()).ToArray(); }
+		HatBase[] straw = Hats("StrawHat"), beanie = Hats("Beanie"), pirate = Hats("PirateHat"), jester = Hats("JesterHat");
+		GameObject Combo(params HatBase[] stack)
+		{
+			foreach (HatBase h in stack)
+			{
+				h.m_HasComboed = false;
+				h.m_go = h.gameObject;
+				h.m_Head = Play.Find("Lorveza");
+			}
+			spawner.bonusFab = null;
+			spawner.mCNodes.Clear();
+			spawner.mCNodes.AddRange(stack);
+			spawner.ComboCheck();
+			return spawner.bonusFab;
+		}
+		Assert.Null(Combo(pirate[0], pirate[1]));
+		Assert.Null(Combo(pirate[0], beanie[0], pirate[1]));
+		Assert.Null(Combo(straw[0], jester[0], beanie[0]));
+		Assert.Same(spawner.coinFab, Combo(straw[0], pirate[0], pirate[1], pirate[2]));
+		Assert.Equal(new[] { false, true, true, true }, spawner.mCNodes.Select(h => h.m_HasComboed));
+		Assert.Same(spawner.coinFab, Combo(pirate[0], pirate[1], jester[0]));
+		Assert.Same(spawner.scoreFab, Combo(beanie[0], jester[0], beanie[1]));
+		Assert.Same(spawner.bubblePrefab, Combo(straw[0], jester[0], jester[1]));
+		Assert.Null(Combo(jester[0], jester[1], jester[2]));
+		Assert.True(spawner.mCNodes.All(h => h.m_HasComboed));
+		Assert.Same(spawner.coinFab, Combo(pirate[0], pirate[1], pirate[2]));
+		spawner.mCNodes.Add(pirate[3]);
+		pirate[3].m_HasComboed = false;
+		spawner.bonusFab = null;
+		spawner.ComboCheck();
+		Assert.Null(spawner.bonusFab);
 	}
 }
