@@ -136,23 +136,21 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		internal GameObject owner;
+		public GameObject gameObject { get; internal set; }
 
-		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
+		public Transform transform { get { return gameObject.transform; } }
 
-		public Transform transform { get { return owner.transform; } }
+		public Renderer renderer { get { return gameObject.renderer; } }
 
-		public Renderer renderer { get { return owner.renderer; } }
+		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 
-		public Rigidbody rigidbody { get { return owner.rigidbody; } }
+		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-		public override string name { get { return owner.name; } set { owner.name = value; } }
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
+		public Component GetComponent(string className) { return gameObject.GetComponent(className); }
 
-		public Component GetComponent(string className) { return owner.GetComponent(className); }
-
-		public T GetComponent<T>() { return owner.GetComponent<T>(); }
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 	}
 
 	public class Behaviour : Component { }
