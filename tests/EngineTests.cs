@@ -4,17 +4,10 @@ using Xunit;
 
 public class EngineTests
 {
-	static HatSpawner StartRound()
-	{
-		Play.Boot();
-		Play.Do("wait 12.1", "click Play", "wait 0.1");
-		return Play.Get<HatSpawner>("HatSpawner");
-	}
-
 	[Fact]
 	public void InstantiateGivesEachCloneItsOwnPartsAndKeepsOtherReferences()
 	{
-		HatSpawner spawner = StartRound();
+		HatSpawner spawner = Play.Game();
 		GameObject[] tips = Host.Objects.Where(o => o.name == "Tip(Clone)").ToArray();
 		Assert.Equal(2, tips.Length);
 		Assert.Equal(Color.green, tips[0].renderer.material.color);
@@ -29,7 +22,7 @@ public class EngineTests
 	[Fact]
 	public void PooledExplosionGoesBackToItsPoolWhenItsAnimationEnds()
 	{
-		HatSpawner spawner = StartRound();
+		HatSpawner spawner = Play.Game();
 		spawner.ExplodeAt(10, 20);
 		GameObject boom = Host.Objects.Single(o => o.name == "Explosion(Clone)" && o.active);
 		Assert.Equal(10, boom.transform.position.x);

@@ -10,10 +10,10 @@ public class GameTests
 	/// <summary>Menu, Play, and on past the get-ready and level signs until hats fall.</summary>
 	static HatSpawner Round()
 	{
-		Play.Boot();
-		Play.Do("wait 12.1", "click Play", "wait 6.4");
+		HatSpawner spawner = Play.Game();
+		Play.Do("wait 6.3");
 		Assert.Equal(HatSpawner.GameState.Hats, HatSpawner.state);
-		return Play.Get<HatSpawner>("HatSpawner");
+		return spawner;
 	}
 
 	static GameObject[] Active(string name)
@@ -48,14 +48,20 @@ public class GameTests
 		throw new Xunit.Sdk.XunitException("no " + name + " dropped");
 	}
 
+	/// <summary>Where a hat lands: the top of the stack, or of Lorveza's head.</summary>
+	static float Top(HatSpawner spawner)
+	{
+		HatBase last = spawner.GetLastHat();
+		return last == null ? -160 : last.transform.position.y + 20;
+	}
+
 	/// <summary>
 	/// One frame of a player's mouse: under the hat once it is about to land, else where no other
 	/// hat is about to land.
 	/// </summary>
 	static void Move(HatBase hat)
 	{
-		HatBase last = Play.Get<HatSpawner>("HatSpawner").GetLastHat();
-		float top = last == null ? -160 : last.transform.position.y + 20, x;
+		float top = Top(Play.Get<HatSpawner>("HatSpawner")), x;
 		if (hat != null && hat.transform.position.y < top + 100) x = hat.transform.position.x;
 		else
 		{
@@ -83,8 +89,7 @@ public class GameTests
 	[Fact]
 	public void RoundShowsTipAndSignsCountsDownThenHandsTheScoreToTheLeaderboard()
 	{
-		Play.Boot();
-		Play.Do("wait 12.1", "click Play", "wait 0.1");
+		HatSpawner spawner = Play.Game();
 		GameObject[] tips = Active("Tip");
 		Assert.NotEmpty(tips[0].GetComponent<TextMesh>().text);
 		Assert.Equal(tips[0].GetComponent<TextMesh>().text, tips[1].GetComponent<TextMesh>().text);
@@ -121,7 +126,6 @@ public class GameTests
 		Assert.Equal(Color.red, bar.color);
 		Assert.True(Playing("AlarmAudio"));
 		Play.Do(FormattableString.Invariant($"wait {timer.curVal + 0.1f:0.00}"));
-		HatSpawner spawner = Play.Get<HatSpawner>("HatSpawner");
 		Assert.False(spawner.canCatchHats);
 		Assert.Equal("0", Digits("LevelDigits", y => y == 290));
 		Assert.Single(Active("TimesUp"));
@@ -188,6 +192,16 @@ public class GameTests
 		Assert.Empty(Host.Errors);
 	}
 
+	/// <summary>The hat kinds in the order SpawnFallingObject tests their odds bands.</summary>
+	static readonly string[] Kinds = { "StrawHat", "Beanie", "TopHat", "PirateHat", "JesterHat", "TonWeight", "Balloon" };
+
+	/// <summary>Each kind's band of the odds table, low then high, by stage.</summary>
+	static int[][] Bands(HatSpawner s)
+	{
+		return new[] { s.multHatOddsL, s.multHatOddsH, s.scoreHatOddsL, s.scoreHatOddsH, s.timeHatOddsL, s.timeHatOddsH,
+			s.coinHatOddsL, s.coinHatOddsH, s.jesterHatOddsL, s.jesterHatOddsH, s.tonOddsL, s.tonOddsH, s.ballonOddsL, s.ballonOddsH };
+	}
+
 	static void Watch(HatBase hat, float seconds, Action each)
 	{
 		for (int i = 0; i < seconds * 60 && hat.gameObject.active; i++)
@@ -201,9 +215,7 @@ public class GameTests
 	public void HatKindsMoveTheirOwnWayAndDropApartByTheStageOdds()
 	{
 		HatSpawner spawner = Round();
-		string[] kinds = { "StrawHat", "Beanie", "TopHat", "PirateHat", "JesterHat", "TonWeight", "Balloon" };
-		int[][] lows = { spawner.multHatOddsL, spawner.scoreHatOddsL, spawner.timeHatOddsL, spawner.coinHatOddsL, spawner.jesterHatOddsL, spawner.tonOddsL, spawner.ballonOddsL };
-		int[][] highs = { spawner.multHatOddsH, spawner.scoreHatOddsH, spawner.timeHatOddsH, spawner.coinHatOddsH, spawner.jesterHatOddsH, spawner.tonOddsH, spawner.ballonOddsH };
+		int[][] bands = Bands(spawner);
 		GameObject[] up = new GameObject[0];
 		float timer = spawner.oddsTimer, lastX = float.NaN;
 		int stage = 0, since = 0, dropStage = -1;
@@ -222,9 +234,9 @@ public class GameTests
 			{
 				Assert.True(Math.Abs(drop.transform.position.x - lastX) > 27 || float.IsNaN(lastX));
 				lastX = drop.transform.position.x;
-				int k = Array.IndexOf(kinds, drop.name.Replace("(Clone)", ""));
+				int k = Array.IndexOf(Kinds, drop.name.Replace("(Clone)", ""));
 				if (k < 0) continue;
-				Assert.True(lows[k][stage] < highs[k][stage], drop.name + " at stage " + stage);
+				Assert.True(bands[2 * k][stage] < bands[2 * k + 1][stage], drop.name + " at stage " + stage);
 				if (dropStage == stage) Assert.InRange(since, spawner.spawnFreq[stage] * 60 - 1, spawner.spawnFreq[stage] * 60 + 2);
 				dropStage = stage;
 				since = 0;
@@ -341,8 +353,7 @@ public class GameTests
 		string[] kinds = { "StrawHat(Clone)", "Beanie(Clone)", "TopHat(Clone)", "PirateHat(Clone)" };
 		while (spawner.mCNodes.Count < n && spawner.canCatchHats)
 		{
-			HatBase last = spawner.GetLastHat();
-			float top = last == null ? -160 : last.transform.position.y + 20;
+			float top = Top(spawner);
 			Move(Host.Objects.Where(o => o.active && kinds.Contains(o.name) && o.transform.position.y > top + 20)
 				.Select(o => o.GetComponent<HatBase>()).Where(h => h.m_CanBeCaught).OrderBy(h => h.transform.position.y).FirstOrDefault());
 		}
@@ -381,8 +392,8 @@ public class GameTests
 	[Fact]
 	public void CloudsComeEveryFiveSecondsFromEitherSideAndGoPastTheOther()
 	{
-		Play.Boot();
-		Play.Do("wait 12.1", "click Play", "wait 4.9");
+		Play.Game();
+		Play.Do("wait 4.8");
 		Assert.Empty(Active("Cloud"));
 		for (int i = 0; i < 20 && Active("Cloud").Length == 0; i++) Host.Step();
 		CloudBase first = Active("Cloud").Single().GetComponent<CloudBase>();
@@ -407,19 +418,18 @@ public class GameTests
 	[Fact]
 	public void OddsTableGivesEveryRollAHatAtEveryStage()
 	{
-		HatSpawner spawner = Round();
-		int[][] bands = { spawner.multHatOddsL, spawner.multHatOddsH, spawner.scoreHatOddsL, spawner.scoreHatOddsH, spawner.timeHatOddsL, spawner.timeHatOddsH,
-			spawner.coinHatOddsL, spawner.coinHatOddsH, spawner.jesterHatOddsL, spawner.jesterHatOddsH, spawner.tonOddsL, spawner.tonOddsH, spawner.ballonOddsL, spawner.ballonOddsH };
+		HatSpawner spawner = Play.Game();
+		int[][] bands = Bands(spawner);
 		for (int stage = 0; stage < 10; stage++)
 			for (int r = 1; r <= 100; r++)
-				Assert.True(Enumerable.Range(0, 7).Any(b => r >= bands[2 * b][stage] && r < bands[2 * b + 1][stage]), "roll " + r + " at stage " + stage);
+				Assert.True(Enumerable.Range(0, Kinds.Length).Any(b => r >= bands[2 * b][stage] && r < bands[2 * b + 1][stage]), "roll " + r + " at stage " + stage);
 		Assert.Equal(new[] { 0.8f, 0.7f, 0.6f, 0.5f, 0.5f, 0.4f, 0.4f, 0.3f, 0.3f, 0.2f }, spawner.spawnFreq);
 	}
 
 	[Fact]
 	public void ComboCheckMatchesThreeOnTopWithTheJesterWild()
 	{
-		HatSpawner spawner = Round();
+		HatSpawner spawner = Play.Game();
 		HatBase[] Hats(string name) { return Host.Objects.Where(o => o.name == name + "(Clone)").Select(o => o.GetComponent<HatBase>()).ToArray(); }
 		HatBase[] straw = Hats("StrawHat"), beanie = Hats("Beanie"), pirate = Hats("PirateHat"), jester = Hats("JesterHat");
 		GameObject Combo(params HatBase[] stack)

@@ -49,10 +49,8 @@ public class LeaderboardTests
 
 	static void Round(string platform, string dir, int score)
 	{
-		Play.Boot(platform, dir);
-		Play.Do("wait 12.1", "click Play", "wait 0.1");
+		Play.Game(platform, dir).m_Score = score;
 		Play.Get<Timer>("LevelTimer").curVal = 0.5f;
-		Play.Get<HatSpawner>("HatSpawner").m_Score = score;
 		Play.Do("wait 14");
 		Assert.Equal(3, Host.Scene);
 		Assert.Equal(new[] { "Box Enter your name!", "TextField ", "Button Submit!" }, Host.Gui.Select(g => g.kind + " " + g.text));

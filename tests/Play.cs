@@ -36,6 +36,14 @@ static class Play
 		Host.Step();
 	}
 
+	/// <summary>Boots, waits out the splash and clicks Play: the game scene's first frames.</summary>
+	public static HatSpawner Game(string platform = "Web", string data = null)
+	{
+		Boot(platform, data);
+		Do("wait 12.1", "click Play", "wait 0.1");
+		return Get<HatSpawner>("HatSpawner");
+	}
+
 	public static void Do(params string[] lines)
 	{
 		foreach (string line in lines) Assert.Equal(string.Empty, Program.Do(line));
