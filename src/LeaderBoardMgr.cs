@@ -452,7 +452,7 @@ public class LeaderBoardMgr {
 							
 						}else if (p.tagName.Equals("rank")){
 							int tRank = Convert.ToInt32(p.content, 10);
-							SetCurPage(tRank/display_rows);
+							SetCurPage((tRank-1)/display_rows);
 						}
 					}
 					
