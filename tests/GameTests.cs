@@ -463,4 +463,20 @@ public class GameTests
 		spawner.ComboCheck();
 		Assert.Null(spawner.bonusFab);
 	}
+
+	[Fact]
+	public void PooledExplosionGoesBackToItsPoolWhenItsAnimationEnds()
+	{
+		HatSpawner spawner = Play.Game();
+		spawner.ExplodeAt(10, 20);
+		GameObject boom = Host.Objects.Single(o => o.name == "Explosion(Clone)" && o.active);
+		Assert.Equal(10, boom.transform.position.x);
+		Play.Do("wait 0.3");
+		Assert.True(boom.active);
+		Play.Do("wait 0.1");
+		Assert.False(boom.active);
+		spawner.ExplodeAt(30, 40);
+		Assert.True(boom.active);
+		Assert.Equal(15, Host.Objects.Count(o => o.name == "Explosion(Clone)"));
+	}
 }

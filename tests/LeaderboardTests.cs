@@ -117,6 +117,12 @@ public class LeaderboardTests
 		Assert.Equal(0, Main.m_LeaderBoard.curPage);
 		Assert.Equal(Listed(0), Texts());
 		Assert.Empty(Host.Errors);
+		for (int i = 0; i < 9; i++) Add(Name(), 9000);
+		Round("Web", null, 9000);
+		Play.Do("type Kim", "key Return", "wait 0.05", "click Down", "wait 0.05");
+		Assert.StartsWith("11. ", Texts()[0]);
+		Assert.Equal(Listed(1), Texts());
+		Assert.Empty(Host.Errors);
 		Open("Exe", Board(Enumerable.Range(0, 12).Select(i => 120 - i).ToArray()));
 		Assert.Equal(10, Texts().Length);
 		Play.Do("click Down");
