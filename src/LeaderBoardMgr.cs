@@ -254,7 +254,7 @@ public class LeaderBoardMgr {
 	
 	string MakePageLoadParms(int page){
 	
-		string tmpstr = m_GlobalURL;
+		string tmpstr = (state == BoardState.Friends) ? m_FriendsURL : m_GlobalURL;
 		
 		tmpstr += "action=list&page="+page.ToString()+"&perpage="+display_rows.ToString();
 	
@@ -271,6 +271,7 @@ public class LeaderBoardMgr {
 			SetCurPage(prevPage);
 			prevPage = tPage;
 			m_WebState = WebState.Ready;
+			UnityEngine.Object.Destroy(wwwObj);
 			return;
 		}
 		
@@ -367,8 +368,10 @@ public class LeaderBoardMgr {
 		
 		if (web == null){
 			Debug.LogError("Null Webobj");
+			valid = false;
 		}else if (web.error != null){
 			Debug.Log(web.error);
+			valid = false;
 		}else {
 			try {
 				
@@ -506,6 +509,7 @@ public class LeaderBoardMgr {
 			}
 			
 			if (pageDown != false){
+				if (display_rows*(curPage+1) < nodes.Count)
 				SetCurPage(curPage+1);
 			}
 			else{

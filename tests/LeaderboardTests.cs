@@ -200,6 +200,9 @@ public class LeaderboardTests
 			Assert.Equal(want, Label());
 			Assert.Equal(new[] { "Local", "Friends", "Global" }[want], Main.m_LeaderBoard.state.ToString());
 		}
+		Main.m_LeaderBoard.m_GlobalURL = "http://leaderboard.example/api/?action=none&";
+		Play.Do("click Right_Arrow", "wait 0.05");
+		Assert.Equal(Listed(0), Texts());
 		Assert.Empty(Host.Errors);
 	}
 
