@@ -120,7 +120,7 @@ public class Thumb : UIControl {
 	
 	void OnMouseDrag() {
 		
-		Vector3 newPoint = Input.mousePosition;
+		Vector3 newPoint = Camera.main.ScreenPointToRay(Input.mousePosition).origin;
 		Vector3 p = this.transform.position;
 		p.x = newPoint.x + delta.x;
 		transform.position = p;
@@ -140,7 +140,7 @@ public class Thumb : UIControl {
 	}
 	
 	void OnMouseDown() {
-		anchor = Input.mousePosition;
+		anchor = Camera.main.ScreenPointToRay(Input.mousePosition).origin;
 		delta = transform.position;
 		delta -= anchor;
 		mDragging = true;
