@@ -41,7 +41,7 @@ public class LorvezaXmover : MonoBehaviour
     {
         Vector3 res = Input.mousePosition;
         float delta = res.x - prevMouse.x;
-        float width = Screen.currentResolution.width;
+        float width = Screen.width;
         float ret = delta / width;
         prevMouse = res;
         return ret;

@@ -153,7 +153,7 @@ public static class Scenes
 		mover.axes = LorvezaXmover.RotationAxes.MouseX;
 		// Pointer movement is divided by the screen width, so this makes a pixel of it a unit of
 		// travel; a held arrow key is clamped to 0.005 x 960 = 4.8 units a frame.
-		mover.sensitivityX = Screen.currentResolution.width;
+		mover.sensitivityX = Screen.width;
 		mover.keyClamp = 0.005f;
 		foreach (string name in new[] { "HatCatchAudio", "BalloonAudio", "Footsteps", "IntroAudio", "TimesUpAudio", "ScoreAudio", "CoinAudio", "ComboAudio" })
 			Audio(name);

@@ -87,16 +87,10 @@ namespace UnityEngine
 		public static float time { get { return Host.Frame * deltaTime; } }
 	}
 
-	public struct Resolution
-	{
-		public int width, height;
-	}
-
 	public static class Screen
 	{
 		public static int width { get { return 960; } }
 		public static int height { get { return 640; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public static class Application
