@@ -10,7 +10,7 @@ public class SpriteFountain : MonoBehaviour {
 	public GameObject zombiePrefab;
 	
 	float startDepth = 0F;
-	bool doPad = true;
+	bool doPad = false;
 	GameObject go;
 	
 	public Counter cc;

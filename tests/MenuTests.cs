@@ -109,7 +109,7 @@ public class MenuTests
 		Play.Do("wait 1");
 		Assert.Equal(z + 90, spinner.eulerAngles.z, 2);
 		Assert.Equal(5, Play.Get<Counter>("IPads").count);
-		Assert.Equal(6, Host.Objects.Count(o => o.name == "IPad(Clone)"));
+		Assert.Equal(5, Host.Objects.Count(o => o.name == "IPad(Clone)"));
 		Assert.Equal(t + 1, score.m_STime, 3);
 		Assert.Equal(1 - 0.2f * score.m_STime, score.m_Alpha, 3);
 		Assert.Equal(200 + 20 * score.m_STime, score.transform.position.y, 2);
@@ -124,7 +124,7 @@ public class MenuTests
 		Play.Do("wait 0.2");
 		Assert.Null(Play.Find("FloatingScore"));
 		Assert.Equal(5, Play.Get<Counter>("IPads").count);
-		Assert.Equal(6, Host.Objects.Count(o => o.name == "IPad(Clone)"));
+		Assert.Equal(5, Host.Objects.Count(o => o.name == "IPad(Clone)"));
 		Assert.Empty(Host.Errors);
 	}
 
