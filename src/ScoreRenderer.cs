@@ -246,9 +246,9 @@ public class ScoreRenderer {
 			Vector3 nv = nodes[i].go.transform.position;
 			nv.x = stx;
 			nodes[i].go.transform.position = nv;
-			// Advance uses unscaled width times current scale, so it follows a popping digit as it
-			// grows.
-			stx += (nodes[i].sb.width + spacing) * nodes[i].go.transform.localScale.x;
+			// Advance is the width times current scale, so it follows a popping digit as it grows,
+			// plus the spacing, as CalcDim measures it.
+			stx += nodes[i].sb.width * nodes[i].go.transform.localScale.x + spacing;
 		}
 	}
 	
