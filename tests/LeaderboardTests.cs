@@ -153,11 +153,11 @@ public class LeaderboardTests
 	{
 		string dir = Board(500), file = File.ReadAllText(dir + "/Leaderboard.xml");
 		Round("Exe", dir, 800);
-		string count = Server("action=list").Element("count").Value;
+		string count = Server("action=list&perpage=100000").Element("count").Value;
 		Play.Do("key Return", "wait 0.05");
 		Assert.Empty(Host.Gui);
 		Assert.False(Main.m_LeaderBoard.haveFreshScore);
-		Assert.Equal(count, Server("action=list").Element("count").Value);
+		Assert.Equal(count, Server("action=list&perpage=100000").Element("count").Value);
 		Assert.Equal(file, File.ReadAllText(dir + "/Leaderboard.xml"));
 		Assert.Equal(new[] { "1. p0 500" }, Texts());
 		Assert.Empty(Host.Errors);

@@ -49,9 +49,10 @@ public static class LeaderboardServer
         var perPage = IntOr(query["perpage"], 10, 1);
         var page = IntOr(query["page"], 0, 0);
         var xml = new StringBuilder("<leaderboard>\n");
-        Header(xml, scores.Count, perPage);
         var start = (long)page * perPage;
-        for (var i = start; i < scores.Count && i < start + perPage; i++)
+        var end = Math.Min(scores.Count, start + perPage);
+        Header(xml, (int)Math.Max(0, end - start), scores.Count, perPage);
+        for (var i = start; i < end; i++)
             Row(xml, scores, (int)i);
         return xml.Append("</leaderboard>\n").ToString();
     }
@@ -67,14 +68,16 @@ public static class LeaderboardServer
         var range = IntOr(query["range"], 5, 0);
         var xml = new StringBuilder("<leaderboard>\n");
         xml.Append($"<this><score_id>{entry.Id}</score_id><rank>{index + 1}</rank></this>\n");
-        Header(xml, scores.Count, 10);
-        for (var i = Math.Max(0, index - range); i < scores.Count && i <= (long)index + range; i++)
-            Row(xml, scores, i);
+        long from = Math.Max(0, index - range), to = Math.Min(scores.Count - 1L, (long)index + range);
+        Header(xml, (int)(to - from + 1), scores.Count, 10);
+        for (var i = from; i <= to; i++)
+            Row(xml, scores, (int)i);
         return xml.Append("</leaderboard>\n").ToString();
     }
 
-    static void Header(StringBuilder xml, int count, int perPage) =>
-        xml.Append($"<count>{count}</count>\n<pages>{(count + perPage - 1L) / perPage}</pages>\n");
+    // count is the number of entries in this answer (0 past the last page), pages counts them all.
+    static void Header(StringBuilder xml, int count, int total, int perPage) =>
+        xml.Append($"<count>{count}</count>\n<pages>{(total + perPage - 1L) / perPage}</pages>\n");
 
     static void Row(StringBuilder xml, List<Entry> scores, int i) =>
         xml.Append($"<entry><rank>{i + 1}</rank><name>{Escape(scores[i].Name)}</name>")
