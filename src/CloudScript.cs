@@ -90,7 +90,7 @@ public class CloudScript : MonoBehaviour
 	public void SpawnCloud(int r)
 		{
 		// The start position is replaced below once the side and height are chosen.
-		GameObject cloudGo = (GameObject)Instantiate(cloudFab, new Vector3(-500.0f, (float)startY, startDepth), Quaternion.identity);
+		GameObject cloudGo = (GameObject)Instantiate(cloudFab, new Vector3(-500.0f, startY, startDepth), Quaternion.identity);
 		CloudBase cloud = (CloudBase)cloudGo.GetComponent("CloudBase");
 		cloud.m_YVel = cloud.baseYVel;
 		cloud.m_XVel = 77.0f;

@@ -171,7 +171,7 @@ public class HatSpawner : MonoBehaviour
 
 		InitOdds();
 		m_Lorveza = GameObject.Find("Lorveza");
-		m_LorvezaSprite = m_Lorveza.GetComponent<SpriteBase>() as SpriteBase;
+		m_LorvezaSprite = m_Lorveza.GetComponent<SpriteBase>();
 		prevX = m_Lorveza.transform.position.x;
 		lastLorvezaAnim = -1;
 		m_TimerDigitScript = ScoreRenderer.Setup("TimerDigits", 
@@ -186,10 +186,10 @@ public class HatSpawner : MonoBehaviour
 		
 		InitAudio();
 		GameObject tempObj;
-		LorvezaXmover sx = (LorvezaXmover)(m_Lorveza.GetComponent<LorvezaXmover>());
+		LorvezaXmover sx = m_Lorveza.GetComponent<LorvezaXmover>();
 		sx.m_Spawner = this;
 		tempObj = GameObject.Find("LevelTimer");
-		levelTimer = (Timer)(tempObj.GetComponent<Timer>());
+		levelTimer = tempObj.GetComponent<Timer>();
 		levelTimer.tCompleteDelegate = new Timer.TimerCompleteDelegate(LevelTimerDone);
 		
 		InitLevel();
@@ -199,29 +199,29 @@ public class HatSpawner : MonoBehaviour
 	{
 		GameObject tempObj;
 		tempObj = GameObject.Find("CloudSpawner");
-		clouds = (CloudScript)(tempObj.GetComponent<CloudScript>());
+		clouds = tempObj.GetComponent<CloudScript>();
 		mainAudo = GameObject.Find("HatCatchAudio");
-		HatCatchAudio = (AudioSource)(mainAudo.GetComponent<AudioSource>());
+		HatCatchAudio = mainAudo.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("BalloonAudio");
-		BallonPopAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		BallonPopAudio = tempObj.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("Footsteps");
-		StepsAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		StepsAudio = tempObj.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("IntroAudio");
-		IntroAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());		
+		IntroAudio = tempObj.GetComponent<AudioSource>();		
 		tempObj = GameObject.Find("TimesUpAudio");
-		TimesUpAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		TimesUpAudio = tempObj.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("ScoreAudio");
-		ScoreAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		ScoreAudio = tempObj.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("CoinAudio");
-		CoinAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		CoinAudio = tempObj.GetComponent<AudioSource>();
 		tempObj = GameObject.Find("ComboAudio");
-		ComboAudio = (AudioSource)(tempObj.GetComponent<AudioSource>());
+		ComboAudio = tempObj.GetComponent<AudioSource>();
 		for(int i = 0; i< AUDIO_CACHE_SIZE; i++)
 		{
 			tempObj = (GameObject)Instantiate(destroy_audio,
 											  new Vector3(0,0,0),
 											  Quaternion.identity);
-			DestroyAudio[i] = (AudioSource)(tempObj.GetComponent<AudioSource>());
+			DestroyAudio[i] = tempObj.GetComponent<AudioSource>();
 		}
 		m_DestroyAudioIndex = 0;
 	}
@@ -313,7 +313,7 @@ public class HatSpawner : MonoBehaviour
 	{
 		for(int i = 0; i < mHatNodes.Count; i++)
 		{
-			HatBase hn = (HatBase)mHatNodes[i];
+			HatBase hn = mHatNodes[i];
 			hn.StartFading();
 		}
 	}
@@ -375,23 +375,23 @@ public class HatSpawner : MonoBehaviour
 		levelObj = (GameObject)Instantiate(levelFab,
 												 new Vector3(Level_X, Level_Y, 1),
 												 Quaternion.identity);
-		Levels lScript = (Levels)(levelObj.GetComponent<Levels>());
+		Levels lScript = levelObj.GetComponent<Levels>();
 		lScript.m_StateChange = GameState.Hats;
-		lScript.sb = (SpriteBase)(levelObj.GetComponent<SpriteBase>() as SpriteBase);
+		lScript.sb = levelObj.GetComponent<SpriteBase>();
 		lScript.endCallback = new ChangeStageDelagate(ChangeStage);
 		lScript.fadeRate = 0.8f;
 		
 		readyObj = (GameObject)Instantiate(get_ready_Fab,
 											new Vector3(Level_X, Level_Y, 1),
 											Quaternion.identity);
-		Scale scale = (Scale)(readyObj.AddComponent<Scale>());
+		Scale scale = readyObj.AddComponent<Scale>();
 		scale.rate = 4.0f;
 		scale.Init();
-		lScript = (Levels)(readyObj.GetComponent<Levels>());
-		lScript.sb = (SpriteBase)(readyObj.GetComponent<SpriteBase>() as SpriteBase);
+		lScript = readyObj.GetComponent<Levels>();
+		lScript.sb = readyObj.GetComponent<SpriteBase>();
 		lScript.endCallback = new ChangeStageDelagate(ChangeStage);
 		lScript.m_StateChange = GameState.Levels;
-		scale = (Scale)(levelObj.AddComponent<Scale>());
+		scale = levelObj.AddComponent<Scale>();
 		scale.rate = 4.0f;
 		scale.Init();
 		readyObj.active = false;
@@ -400,12 +400,12 @@ public class HatSpawner : MonoBehaviour
 		timesUpObj = (GameObject)Instantiate(timeUpFab,
 												 new Vector3(TimeUp_X, TimeUp_Y, 1),
 												 			Quaternion.identity);
-		tu = (TimesUp)(timesUpObj.GetComponent<TimesUp>());
-		tu.sb = (SpriteBase)(timesUpObj.GetComponent<SpriteBase>() as SpriteBase);
+		tu = timesUpObj.GetComponent<TimesUp>();
+		tu.sb = timesUpObj.GetComponent<SpriteBase>();
 		tu.fader.Init(0, 0.3f, true);
 		tu.endCallback = new ChangeStageDelagate(ChangeStage);
 		timesUpObj.active = false;
-		scale = (Scale)(timesUpObj.AddComponent<Scale>());
+		scale = timesUpObj.AddComponent<Scale>();
 		scale.rate = 2.0f;
 		scale.Init();
 		
@@ -421,15 +421,15 @@ public class HatSpawner : MonoBehaviour
 	void SetUpProTip()
 	{
 		tip = (GameObject)Instantiate(tipFab, new Vector3(0, 250, 0), Quaternion.identity);
-		TextMesh tm = (TextMesh)(tip.GetComponent<TextMesh>() as TextMesh);
+		TextMesh tm = tip.GetComponent<TextMesh>();
 		ProTips.ClueNode cn = SubMain.mTips.GetTip();
 		tm.text = cn.tipText;
-		TipScript ts = (TipScript)(tip.GetComponent<TipScript>() as TipScript);
+		TipScript ts = tip.GetComponent<TipScript>();
 		ts.SetColor(Color.green);
 		tipShadow = (GameObject)Instantiate(tipFab, new Vector3(1, 249, 0), Quaternion.identity);
-		TextMesh tm2 =	(TextMesh)(tipShadow.GetComponent<TextMesh>() as TextMesh);
+		TextMesh tm2 =	tipShadow.GetComponent<TextMesh>();
 		tm2.text = tm.text;
-		ts = (TipScript)(tipShadow.GetComponent<TipScript>() as TipScript);
+		ts = tipShadow.GetComponent<TipScript>();
 		ts.Shadow();
 	}
 
@@ -649,7 +649,7 @@ public class HatSpawner : MonoBehaviour
 		Vector2 headHW;
 		Vector2 hatHW;
 		float buffY = 0.0f;
-		float zOrder = (float)mCNodes.Count;
+		float zOrder = mCNodes.Count;
 		
 		for(int i=0; i < mCNodes.Count; i++)
 		{
@@ -708,14 +708,14 @@ public class HatSpawner : MonoBehaviour
 			return;
 		int i =0;
 		HatBase hb2 = null;
-		hb1 = (HatBase)mCNodes[mCNodes.Count-1];
+		hb1 = mCNodes[mCNodes.Count-1];
 		
 		// Runs over at most two hats below the top, stopping at the first one that does not match;
 		// same ends at 2 only when both match.
 		i = mCNodes.Count - 2;
 		for(; i >= mCNodes.Count - 3; i--)
 		{
-			hb2 = (HatBase)mCNodes[i];
+			hb2 = mCNodes[i];
 			
 			if(!hb2.m_HasComboed)		
 				if((hb1.GetId() == hb2.GetId())||
@@ -741,7 +741,7 @@ public class HatSpawner : MonoBehaviour
 			for(; i >= 0; i--)
 
 			{
-				hb2 = (HatBase)mCNodes[first + i];
+				hb2 = mCNodes[first + i];
 				hb2.m_HasComboed = true;
 				// The bonus comes from the highest hat in the combo that is not 777; if all three
 				// are 777 the lowest hat's bonus is used.
@@ -779,7 +779,7 @@ public class HatSpawner : MonoBehaviour
 	public Follower FlareAt(float x, float y, GameObject parent)
 	{
 		GameObject go = flareCache.InstaMake(flareFab, new Vector3(x, y, 40.0f), null).go;
-		Follower f = (Follower)go.GetComponent<Follower>() as Follower;
+		Follower f = go.GetComponent<Follower>();
 		f.m_Parent = parent;
 		return f;
 	}
@@ -800,13 +800,13 @@ public class HatSpawner : MonoBehaviour
 		if(bonusFab != null)
 		{
 			if(bonusFab == coinFab)
-				cn = coinCache.InstaMake(bonusFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+				cn = coinCache.InstaMake(bonusFab, new Vector3(startX, startY, startDepth), null);
 			if(bonusFab == bubblePrefab)
-				cn = multCache.InstaMake(bonusFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+				cn = multCache.InstaMake(bonusFab, new Vector3(startX, startY, startDepth), null);
 			if(bonusFab == scoreFab)
-				cn = scoreCache.InstaMake(bonusFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+				cn = scoreCache.InstaMake(bonusFab, new Vector3(startX, startY, startDepth), null);
 			if(bonusFab == hourGlassFab)
-				cn = timeCache.InstaMake(bonusFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+				cn = timeCache.InstaMake(bonusFab, new Vector3(startX, startY, startDepth), null);
 			r = 5000;
 		}
 		// r is 1-100 for a normal roll, 1000 for the timed score item, 5000 after a bonus was set;
@@ -823,55 +823,55 @@ public class HatSpawner : MonoBehaviour
 		if((r >= multHatOddsL[oddsIndex])&&
 		   (r < multHatOddsH[oddsIndex]))
 		{
-			cn = strawCache.InstaMake(strawHatPrefab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = strawCache.InstaMake(strawHatPrefab, new Vector3(startX, startY, startDepth), null);
 			rotateHat = true;
 		}
 		else
 		if((r >= scoreHatOddsL[oddsIndex])&&
 		   (r < scoreHatOddsH[oddsIndex]))
 		{
-			cn = beanieCache.InstaMake(bCapfab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = beanieCache.InstaMake(bCapfab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if((r >= timeHatOddsL[oddsIndex])&&
 		   (r < timeHatOddsH[oddsIndex]))
 		{
-			cn = topHatCache.InstaMake(timefab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = topHatCache.InstaMake(timefab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if((r >= coinHatOddsL[oddsIndex])&&
 		   (r < coinHatOddsH[oddsIndex]))
 		{
-			cn = pirateCache.InstaMake(zombiePrefab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = pirateCache.InstaMake(zombiePrefab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if((r >= jesterHatOddsL[oddsIndex])&&
 		   (r < jesterHatOddsH[oddsIndex]))
 		{
-			cn = jesterCache.InstaMake(jesterfab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = jesterCache.InstaMake(jesterfab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if((r >= tonOddsL[oddsIndex])&&
 		   (r < tonOddsH[oddsIndex]))
 		{
-			cn = tonCache.InstaMake(tonWeight, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = tonCache.InstaMake(tonWeight, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if((r >= ballonOddsL[oddsIndex])&&
 		   (r < ballonOddsH[oddsIndex]))
 		{
-			cn = balloonCache.InstaMake(chickenFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = balloonCache.InstaMake(chickenFab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if(r == 1000)
 		{
-			cn = scoreCache.InstaMake(scoreFab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = scoreCache.InstaMake(scoreFab, new Vector3(startX, startY, startDepth), null);
 		}
 		else
 		if(r == 1001)
 		{
 
-			cn = multCache.InstaMake(bubblePrefab, new Vector3((float)startX, (float)startY, (float)startDepth), null);
+			cn = multCache.InstaMake(bubblePrefab, new Vector3(startX, startY, startDepth), null);
 			m_ConHatCount = 0;
 		}
 		if(cn == null)
@@ -882,7 +882,7 @@ public class HatSpawner : MonoBehaviour
 		// have matched one branch above.
 		if(go == null)
 			go = cn.go;
-		hb = (HatBase)go.GetComponent<HatBase>();
+		hb = go.GetComponent<HatBase>();
 		if(cn != null)
 			cn.iDel = new InitDelagate(hb.Init);
 		hb.m_YVel = hb.baseYVel;
@@ -921,8 +921,8 @@ public class HatSpawner : MonoBehaviour
 		
 		
 		hb.m_Head = m_Lorveza;
-		hb.m_Sprite = (PackedSprite)(go.GetComponent<PackedSprite>()as PackedSprite);
-		hb.m_HeadSprite = (PackedSprite)(m_Lorveza.GetComponent<PackedSprite>() as PackedSprite);
+		hb.m_Sprite = go.GetComponent<PackedSprite>();
+		hb.m_HeadSprite = m_Lorveza.GetComponent<PackedSprite>();
 		hb.m_HSpawner = this;
 		mHatNodes.Add(hb);
 	}

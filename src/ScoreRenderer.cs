@@ -158,7 +158,7 @@ public class ScoreRenderer {
 			refresh = true;
 			
 			for (int i = 0; i < nodes.Count; i++){
-				GameObject g = (GameObject)nodes[i].go;
+				GameObject g = nodes[i].go;
 				// Old digits are only deactivated, so the cache can hand them out again.
 				g.active = false;
 			}
@@ -170,7 +170,7 @@ public class ScoreRenderer {
 				fx = mx;
 				fy = my;
 				GOCache.CacheNode cn = dCache.InstaMake(digitObj, new Vector3(fx, fy, mz), null);
-				GameObject obj = (GameObject)cn.go;
+				GameObject obj = cn.go;
 				Vector3 sc = obj.transform.localScale;
 				sc.x = scaleX;
 				sc.y = scaleY;

@@ -49,7 +49,7 @@ public class SpriteFountain : MonoBehaviour {
 	
 	public void KillItems() {
 		for (int i = 0; i < mNodes.Count; i++){
-			GameObject g = mNodes[i] as GameObject;
+			GameObject g = mNodes[i];
 			Destroy(g);
 		}
 		mNodes.Clear();

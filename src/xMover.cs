@@ -65,7 +65,7 @@ public class Xmover : MonoBehaviour {
 	void Start ()
 	{
 		// Make the rigid body not change rotation
-		if ((bool)(rigidbody))
+		if (rigidbody)
 			rigidbody.freezeRotation = true;
 	}
 	
