@@ -92,8 +92,7 @@ public class LorvezaXmover : MonoBehaviour
                 }
                 Vector3 pos = transform.position;
                 RaycastHit hit = new RaycastHit();
-                Ray r = new Ray();
-                r = Camera.main.ScreenPointToRay(finger.position);
+                Ray r = Camera.main.ScreenPointToRay(finger.position);
                 // A drag starts only when a new touch lands on this object's box collider and no
                 // drag is active.
                 if (bc.Raycast(r, out hit, 1000f) && canDrag == false && finger.phase == TouchPhase.Began)

@@ -32,9 +32,7 @@ public class Thumb : UIControl {
 			Touch touch = Input.touches[Input.touches.Length-1];
 			Vector3 targ = this.transform.position;
 			RaycastHit hit = new RaycastHit();
-			Ray ray = new Ray();
-			
-			ray = Camera.main.ScreenPointToRay(touch.position);
+			Ray ray = Camera.main.ScreenPointToRay(touch.position);
 			
 			if(bc.Raycast(ray, out hit, 1000)) {	
 				if(touch.phase == TouchPhase.Began) {

@@ -33,8 +33,7 @@ public class UIControl : MonoBehaviour {
 		if(Input.touches.Length > 0) {
 			Touch touch = Input.touches[Input.touches.Length-1];
 			RaycastHit hit = new RaycastHit();
-			Ray ray = new Ray();
-			ray = Camera.main.ScreenPointToRay(touch.position);
+			Ray ray = Camera.main.ScreenPointToRay(touch.position);
 			// A non-zero hiliteCount blocks repeats, so a held touch fires at most once per
 			// hiliteDelay.
 			if(bc.Raycast(ray, out hit, 1000) && hiliteCount == 0) {	
