@@ -186,8 +186,8 @@ public class HatSpawner : MonoBehaviour
 		
 		InitAudio();
 		GameObject tempObj;
-		LorvezaXmover sx = m_Lorveza.GetComponent<LorvezaXmover>();
-		sx.m_Spawner = this;
+		LorvezaXmover mover = m_Lorveza.GetComponent<LorvezaXmover>();
+		mover.m_Spawner = this;
 		tempObj = GameObject.Find("LevelTimer");
 		levelTimer = tempObj.GetComponent<Timer>();
 		levelTimer.tCompleteDelegate = new Timer.TimerCompleteDelegate(LevelTimerDone);

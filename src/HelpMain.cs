@@ -8,7 +8,7 @@ public class HelpMain : MonoBehaviour {
 	
 	float sx;
 	public PackedSprite m_HeadSprite;
-	GameObject stv;
+	GameObject lorveza;
 	// Use this for initialization
 	void Start () {
 		GameObject go;
@@ -45,16 +45,16 @@ public class HelpMain : MonoBehaviour {
 		go = GameObject.Find("3okind");
 		go.renderer.material.color = c;
 		
-		stv = GameObject.Find("Lorveza");
-		m_HeadSprite = (PackedSprite)stv.GetComponent("PackedSprite");
+		lorveza = GameObject.Find("Lorveza");
+		m_HeadSprite = (PackedSprite)lorveza.GetComponent("PackedSprite");
 		
-		sx = stv.transform.position.x;
+		sx = lorveza.transform.position.x;
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		
-		Vector3 p = stv.transform.position;
+		Vector3 p = lorveza.transform.position;
 		
 		// The head sits two units left of its Start position after frame 19 of its current
 		// animation.
@@ -63,7 +63,7 @@ public class HelpMain : MonoBehaviour {
 		} else {
 			p.x = sx;
 		}
-		stv.transform.position = p;
+		lorveza.transform.position = p;
 	}
 	
 	

@@ -15,17 +15,17 @@ public class ScoreCache {
 	/// </summary>
 	public ScoreCacheNode InstaMake(GameObject go, GameObject fab, InitDelagate del, GOCache dcache) {
 		for (int i = 0; i < nodes.Count; i++){
-			if(nodes[i].go.active == false) {
-				nodes[i].go.Activate();
+			if(nodes[i].sr.active == false) {
+				nodes[i].sr.Activate();
 				// The pooled node keeps its first iDel; del is only stored for new nodes.
-				nodes[i].go.Init(nodes[i].go, go, fab, dcache);
+				nodes[i].sr.Init(nodes[i].sr, go, fab, dcache);
 				
 				return nodes[i];							
 			}
 		}
 		ScoreCacheNode p = new ScoreCacheNode();
 		p.iDel = del;
-		p.go = ScoreRenderer.Setup(go, fab, dcache);			
+		p.sr = ScoreRenderer.Setup(go, fab, dcache);			
 		CacheIt(p);
 		return p;
 	}
@@ -33,7 +33,7 @@ public class ScoreCache {
 	List<ScoreCacheNode> nodes = new List<ScoreCacheNode>();
 
 	public class ScoreCacheNode {
-		public ScoreRenderer go;
+		public ScoreRenderer sr;
 		public InitDelagate iDel;
 	}
 	

@@ -90,22 +90,22 @@ public class ScoreRenderer {
 	/// Writes into the given renderer, but the cache goes to this one; Setup passes the same object
 	/// for both.
 	/// </summary>
-	public void Init (ScoreRenderer m_TimerDigitScript, GameObject srcObj, GameObject digitFab, GOCache cache){
-		m_TimerDigitScript.scaleX = srcObj.transform.localScale.x;
-		m_TimerDigitScript.scaleY = srcObj.transform.localScale.y;
-		m_TimerDigitScript.mx = srcObj.transform.position.x;
-		m_TimerDigitScript.my = srcObj.transform.position.y;
-		m_TimerDigitScript.mz = srcObj.transform.position.z;
-		m_TimerDigitScript.alignment = Alignment.center;
-		m_TimerDigitScript.digitObj = digitFab;
+	public void Init (ScoreRenderer sr, GameObject srcObj, GameObject digitFab, GOCache cache){
+		sr.scaleX = srcObj.transform.localScale.x;
+		sr.scaleY = srcObj.transform.localScale.y;
+		sr.mx = srcObj.transform.position.x;
+		sr.my = srcObj.transform.position.y;
+		sr.mz = srcObj.transform.position.z;
+		sr.alignment = Alignment.center;
+		sr.digitObj = digitFab;
 		dCache = cache;
 	}
 	
 	// static create
 	public static ScoreRenderer Setup (GameObject srcObj, GameObject digitFab, GOCache cache) {
-		ScoreRenderer m_TimerDigitScript = new ScoreRenderer();
-		m_TimerDigitScript.Init(m_TimerDigitScript, srcObj, digitFab, cache);
-		return m_TimerDigitScript;
+		ScoreRenderer sr = new ScoreRenderer();
+		sr.Init(sr, srcObj, digitFab, cache);
+		return sr;
 	}
 
 	public void SetVal(int i) {
@@ -125,11 +125,11 @@ public class ScoreRenderer {
 		for (int i = 0; i < nodes.Count; i++) {
 			// Digit character minus '0' picks the animation; a leading '-' for negative numbers
 			// gives -3.
-			int jkl = System.Convert.ToInt32(str[i]) - 48;
+			int digit = System.Convert.ToInt32(str[i]) - 48;
 			if(updateSprite) {
 				// Playing 0 first restarts the animation even if the digit is unchanged.
 				nodes[i].sb.PlayAnim(0);			
-				nodes[i].sb.PlayAnim(jkl);
+				nodes[i].sb.PlayAnim(digit);
 				nodes[i].sb.CalcSize();
 			}
 					
